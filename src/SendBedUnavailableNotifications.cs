@@ -53,92 +53,96 @@ namespace BMS.Workflows.CustomActivities
                else
                    timeZone = TimeZoneInfo.Local;
 
-               // Dates on the shared input object are converted in place; the conversion back must
-               // run before this returns, or later steps see local times. If an exception occurs
-               // first, the object is left converted.
+               // Dates on the shared input object are converted in place; the finally below converts
+               // them back to UTC however this ends, so later steps never see local times.
                TimeZoneUtil.ConvertObjectDates(bedUnavailable, true, timeZone);
 
-               IList<BMSData.Division> divisions
-                   = EISFactory.InstanceFromWCF.GetDivisionsForBed(bedUnavailable.Bed.Id, bedUnavailable.VistaSite.Id);
-
-               BMSData.Bed bed = EISFactory.InstanceFromWCF.GetBed(bedUnavailable.Bed.Id, bedUnavailable.VistaSite.Id);
-
-               IList<BMSData.Ward> wards = new List<BMSData.Ward>();
-               // Bed with no wards leaves the list empty and the WARD line blank.
-               if (bed.WardList != null && bed.WardList.Count > 0)
+               try
                {
-                   wards = EISFactory.InstanceFromWCF.GetWards(bed.WardList
-                       .Select(wrd => wrd.Id).ToList());
-               }
+                   IList<BMSData.Division> divisions
+                       = EISFactory.InstanceFromWCF.GetDivisionsForBed(bedUnavailable.Bed.Id, bedUnavailable.VistaSite.Id);
 
-               // Checked after the bed and ward lookups, so those calls run even when no division
-               // is found and nothing is sent.
-               if (divisions == null)
-               {
-                   return;
-               }
+                   BMSData.Bed bed = EISFactory.InstanceFromWCF.GetBed(bedUnavailable.Bed.Id, bedUnavailable.VistaSite.Id);
 
-               string senderDomain = SecurityFactory.InstanceWindows.GetCurrentDomain();
-
-               foreach (BMSData.Division division in divisions)
-               {
-                   BMSData.FacilitySettings facilitySettings = FacadeManager.ConfigurationInterface.GetFacilitySettings(division.Facility.Id);
-                   IList<BMSData.EventNotification> notificationEmails = FacadeManager.ConfigurationInterface.GetEventNotification(division.Name,
-                    senderDomain, division.Facility.Id);
-
-                   string senderAddress = facilitySettings.EventMailSender;
-
-                   string recieverAddress = string.Empty;
-                   // Only the first "BED_OOS" entry counts: the loop stops there whether or not
-                   // bed controllers are to be notified, so at most one address is added per
-                   // division.
-                   foreach (BMSData.EventNotification eventNotification in notificationEmails)
+                   IList<BMSData.Ward> wards = new List<BMSData.Ward>();
+                   // Bed with no wards leaves the list empty and the WARD line blank.
+                   if (bed.WardList != null && bed.WardList.Count > 0)
                    {
-                       if (eventNotification.Name.Equals("BED_OOS"))
+                       wards = EISFactory.InstanceFromWCF.GetWards(bed.WardList
+                           .Select(wrd => wrd.Id).ToList());
+                   }
+
+                   // Checked after the bed and ward lookups, so those calls run even when no division
+                   // is found and nothing is sent.
+                   if (divisions == null)
+                   {
+                       return;
+                   }
+
+                   string senderDomain = SecurityFactory.InstanceWindows.GetCurrentDomain();
+
+                   foreach (BMSData.Division division in divisions)
+                   {
+                       BMSData.FacilitySettings facilitySettings = FacadeManager.ConfigurationInterface.GetFacilitySettings(division.Facility.Id);
+                       IList<BMSData.EventNotification> notificationEmails = FacadeManager.ConfigurationInterface.GetEventNotification(division.Name,
+                        senderDomain, division.Facility.Id);
+
+                       string senderAddress = facilitySettings.EventMailSender;
+
+                       string recieverAddress = string.Empty;
+                       // Only the first "BED_OOS" entry counts: the loop stops there whether or not
+                       // bed controllers are to be notified, so at most one address is added per
+                       // division.
+                       foreach (BMSData.EventNotification eventNotification in notificationEmails)
                        {
-                           if (eventNotification.BedControllerNotification.code == "Yes")
+                           if (eventNotification.Name.Equals("BED_OOS"))
                            {
-                               recieverAddress += (string.IsNullOrEmpty(recieverAddress) ? "" : ",") 
-                                   + eventNotification.BedControllerEmailAddress;
-                               break;
-                           }
-                           else
-                           { 
-                                break;
+                               if (eventNotification.BedControllerNotification.code == "Yes")
+                               {
+                                   recieverAddress += (string.IsNullOrEmpty(recieverAddress) ? "" : ",") 
+                                       + eventNotification.BedControllerEmailAddress;
+                                   break;
+                               }
+                               else
+                               { 
+                                    break;
+                               }
                            }
                        }
-                   }
 
-                   // No mail is sent when either the sender or the receiver address is missing.
-                   if (!string.IsNullOrWhiteSpace(recieverAddress) && !string.IsNullOrWhiteSpace(senderAddress))
-                   {
-                       string messageSubject = "BED OUT OF SERVICE";
-                       string MessageBody = "WARD: {0} "
-                            + "" + Environment.NewLine + "BED: {1} "
-                            + "" + Environment.NewLine + "DATE/TIME: {2} "
-                            + "" + Environment.NewLine + "BY: {3} "
-                            + "" + Environment.NewLine + "REASON: {4} "
-                            + "" + Environment.NewLine + "TYPE: {5}";
+                       // No mail is sent when either the sender or the receiver address is missing.
+                       if (!string.IsNullOrWhiteSpace(recieverAddress) && !string.IsNullOrWhiteSpace(senderAddress))
+                       {
+                           string messageSubject = "BED OUT OF SERVICE";
+                           string MessageBody = "WARD: {0} "
+                                + "" + Environment.NewLine + "BED: {1} "
+                                + "" + Environment.NewLine + "DATE/TIME: {2} "
+                                + "" + Environment.NewLine + "BY: {3} "
+                                + "" + Environment.NewLine + "REASON: {4} "
+                                + "" + Environment.NewLine + "TYPE: {5}";
 
-                       // Example: EditedDate 3 Apr 2012 14:05 gives "04/03/12 02:05"; "hh" is a
-                       // 12-hour clock with no AM/PM. When EditedDate is null CreationDate is
-                       // used, and if both are null Value throws and the mail is skipped.
-                       string messageBody = string.Format(MessageBody
-                           , wards != null && wards.Count > 0 ? string.Join("; ", wards.Select(w => w.Name)) : string.Empty
-                           , bedUnavailable.Bed.Name
-                           , (bedUnavailable.EditedDate ?? bedUnavailable.CreationDate).Value.ToString("MM/dd/yy hh:mm")
-                           , string.IsNullOrWhiteSpace(bedUnavailable.EditedBy) ? bedUnavailable.CreatedBy : bedUnavailable.EditedBy
-                           , bedUnavailable.Reason != null ? bedUnavailable.Reason.displayName : string.Empty
-                           , bedUnavailable.Type != null ? bedUnavailable.Type.displayName : string.Empty);
+                           // Example: EditedDate 3 Apr 2012 14:05 gives "04/03/12 02:05"; "hh" is a
+                           // 12-hour clock with no AM/PM. When EditedDate is null CreationDate is
+                           // used, and if both are null Value throws and the mail is skipped.
+                           string messageBody = string.Format(MessageBody
+                               , wards != null && wards.Count > 0 ? string.Join("; ", wards.Select(w => w.Name)) : string.Empty
+                               , bedUnavailable.Bed.Name
+                               , (bedUnavailable.EditedDate ?? bedUnavailable.CreationDate).Value.ToString("MM/dd/yy HH:mm")
+                               , string.IsNullOrWhiteSpace(bedUnavailable.EditedBy) ? bedUnavailable.CreatedBy : bedUnavailable.EditedBy
+                               , bedUnavailable.Reason != null ? bedUnavailable.Reason.displayName : string.Empty
+                               , bedUnavailable.Type != null ? bedUnavailable.Type.displayName : string.Empty);
 
-                       // Mail goes to the SMTP host from app settings on fixed port 25, once per
-                       // division.
-                       BMSUtils.SendMail.Execute(senderAddress, recieverAddress, messageSubject, messageBody, ConfigurationManager.AppSettings["SmtpHost"], 25);
+                           // Mail goes to the SMTP host from app settings on fixed port 25, once per
+                           // division.
+                           BMSUtils.SendMail.Execute(senderAddress, recieverAddress, messageSubject, messageBody, ConfigurationManager.AppSettings["SmtpHost"], 25);
+                       }
                    }
                }
-
-               //Convert dates back to UTC
-               TimeZoneUtil.ConvertObjectDates(bedUnavailable, false, timeZone);
+               finally
+               {
+                   //Convert dates back to UTC
+                   TimeZoneUtil.ConvertObjectDates(bedUnavailable, false, timeZone);
+               }
             }
             catch (Exception e)
             {

@@ -2,13 +2,17 @@ using System.Activities;
 using BMS.Facade.Data;
 using BMS.Workflows.CustomActivities;
 using BmsServices;
+using MinoTia.HL7.DataTypes;
 using MinoTia.HL7.ITS;
+using netDumbster.smtp;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class CustomActivitiesTests
 {
+    private static readonly SimpleSmtpServer Smtp = SimpleSmtpServer.Start(25);
+
     static CustomActivitiesTests() => BmsServer.Start("http://127.0.0.1:5081");
 
     private static IDictionary<string, object> Run(Activity activity, string argument, object value)
@@ -47,5 +51,73 @@ public class CustomActivitiesTests
 
         Assert.Equal(kept.FlowId, BmsServer.WaitingListItems[BmsServer.Key(kept.Id)].FlowId);
         Assert.NotEqual(Guid.Empty, BmsServer.WaitingListItems[BmsServer.Key(empty.Id)].FlowId);
+    }
+
+    private static BedUnavailable OutOfServiceBed(string bedId, string type = "OOS")
+    {
+        var site = new II { root = "Site", extension = "1" };
+        var bed = new Bed { Id = new II { root = "Bed", extension = bedId }, Name = "B-" + bedId };
+        BmsServer.VistASettingsBySite[BmsServer.Key(site)] = new VistASettings { SiteTimeZone = new CD { displayName = "Eastern Standard Time" } };
+        BmsServer.Beds[BmsServer.Key(bed.Id, site)] = bed;
+        Smtp.ClearReceivedEmail();
+        return new BedUnavailable
+        {
+            Type = new CD { code = type, displayName = "Out of service" },
+            Reason = new CD { displayName = "Broken frame" },
+            VistaSite = new VistaSite { Id = site },
+            Bed = bed,
+            CreationDate = new DateTime(2012, 4, 3, 12, 0, 0, DateTimeKind.Utc),
+            EditedDate = new DateTime(2012, 4, 3, 18, 5, 0, DateTimeKind.Utc),
+            CreatedBy = "creator",
+            EditedBy = "editor",
+        };
+    }
+
+    private static Division Division(string name, string mailSender, string notification, string controller)
+    {
+        var facility = new Facility { Id = new II { root = "Facility", extension = name } };
+        BmsServer.FacilitySettingsByFacility[BmsServer.Key(facility.Id)] = new FacilitySettings { EventMailSender = mailSender };
+        BmsServer.EventNotifications[BmsServer.Key(name, Environment.UserDomainName, facility.Id)] = new List<EventNotification>
+        {
+            new EventNotification { Name = notification, BedControllerNotification = new CD { code = "Yes" }, BedControllerEmailAddress = controller },
+        };
+        return new Division { Name = name, Facility = facility };
+    }
+
+    [Fact]
+    public void SendBedUnavailableNotificationsMailsTheBedControllersInTheSiteTimeZone()
+    {
+        var bedUnavailable = OutOfServiceBed("1");
+        var wards = new[] { "1 EAST", "1 WEST" }.Select(n => new Ward { Id = new II { root = "Ward", extension = n }, Name = n }).ToList();
+        wards.ForEach(w => BmsServer.Wards[BmsServer.Key(w.Id)] = w);
+        bedUnavailable.Bed.WardList = wards.Select(w => new Ward { Id = w.Id }).ToList();
+        BmsServer.DivisionsByBed[BmsServer.Key(bedUnavailable.Bed.Id, bedUnavailable.VistaSite.Id)] = new List<Division>
+        {
+            Division("MEDICINE", "bms@one.test", "BED_OOS", "controller@one.test"),
+            Division("SURGERY", "bms@two.test", "BED_CLEAN", "controller@two.test"),
+        };
+
+        Run(new SendBedUnavailableNotifications(), "BedUnavailable", bedUnavailable);
+
+        var mail = Assert.Single(Smtp.ReceivedEmail);
+        Assert.Equal("bms@one.test", mail.FromAddress.Address);
+        Assert.Equal("controller@one.test", Assert.Single(mail.ToAddresses).Address);
+        Assert.Equal("BED OUT OF SERVICE", mail.Subject);
+        Assert.Equal(string.Join(Environment.NewLine, "WARD: 1 EAST; 1 WEST ", "BED: B-1 ", "DATE/TIME: 04/03/12 14:05 ", "BY: editor ",
+            "REASON: Broken frame ", "TYPE: Out of service"), mail.MessageParts[0].BodyData.Replace("\r\n", Environment.NewLine));
+        Assert.Equal(new DateTime(2012, 4, 3, 18, 5, 0), bedUnavailable.EditedDate);
+        Assert.Equal(new DateTime(2012, 4, 3, 12, 0, 0), bedUnavailable.CreationDate);
+    }
+
+    [Fact]
+    public void SendBedUnavailableNotificationsSendsNothingForAnotherTypeOrNoDivision()
+    {
+        Run(new SendBedUnavailableNotifications(), "BedUnavailable", OutOfServiceBed("1", "CLEANING"));
+        Assert.Empty(Smtp.ReceivedEmail);
+
+        var withoutDivision = OutOfServiceBed("2");
+        Run(new SendBedUnavailableNotifications(), "BedUnavailable", withoutDivision);
+        Assert.Empty(Smtp.ReceivedEmail);
+        Assert.Equal(new DateTime(2012, 4, 3, 18, 5, 0), withoutDivision.EditedDate);
     }
 }
