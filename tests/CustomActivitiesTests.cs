@@ -1,6 +1,12 @@
 using System.Activities;
+using System.ServiceModel;
+using System.ServiceModel.Activities;
 using BMS.Facade.Data;
+using BMS.Facade.Fault;
+using BMS.FaultContracts;
+using BMS.ServicesWrapper.BMService;
 using BMS.Workflows.CustomActivities;
+using BMS.Workflows.CustomActivities.Utils;
 using BmsServices;
 using MinoTia.HL7.DataTypes;
 using MinoTia.HL7.ITS;
@@ -119,5 +125,30 @@ public class CustomActivitiesTests
         Run(new SendBedUnavailableNotifications(), "BedUnavailable", withoutDivision);
         Assert.Empty(Smtp.ReceivedEmail);
         Assert.Equal(new DateTime(2012, 4, 3, 18, 5, 0), withoutDivision.EditedDate);
+    }
+
+    [Fact]
+    public void HandleGenericServiceFaultUnwrapsAKnownFaultContractAndKeepsAnyOtherExceptionWhole()
+    {
+        var detail = new EntityNotFoundException();
+        var other = new InvalidOperationException();
+
+        var unwrapped = Run(new HandleGenericServiceFault(), "FaultData", new FaultException<EntityNotFoundException>(detail));
+        var whole = Run(new HandleGenericServiceFault(), "FaultData", other);
+
+        Assert.Same(detail, ((FaultException<GenericWFServiceFault>)unwrapped["FaultResult"]).Detail.ServiceFault);
+        Assert.Same(other, ((FaultException<GenericWFServiceFault>)whole["FaultResult"]).Detail.ServiceFault);
+    }
+
+    [Fact]
+    public void ReceiveWithOperationContextHandsOnTheReceivedMessagesContext()
+    {
+        var operationContext = new OperationContext((IContextChannel)BMSFactory.BedManagerOperationsClientFromWCF);
+
+        using (new OperationContextScope(operationContext))
+        {
+            var outputs = WorkflowInvoker.Invoke(new ReceiveWithOperationContext { Body = new Receive() }, new Dictionary<string, object>());
+            Assert.Same(operationContext, outputs["OperationContext"]);
+        }
     }
 }
