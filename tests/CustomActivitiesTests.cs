@@ -59,12 +59,21 @@ public class CustomActivitiesTests
         Assert.NotEqual(Guid.Empty, BmsServer.WaitingListItems[BmsServer.Key(empty.Id)].FlowId);
     }
 
-    private static BedUnavailable OutOfServiceBed(string bedId, string type = "OOS")
+    /// <summary>An out-of-service bed of two wards, owned by two divisions when owned, the second not told of it.</summary>
+    private static BedUnavailable OutOfServiceBed(bool owned, string type = "OOS")
     {
         var site = new II { root = "Site", extension = "1" };
-        var bed = new Bed { Id = new II { root = "Bed", extension = bedId }, Name = "B-" + bedId };
-        BmsServer.VistASettingsBySite[BmsServer.Key(site)] = new VistASettings { SiteTimeZone = new CD { displayName = "Eastern Standard Time" } };
+        var wards = new[] { "1 EAST", "1 WEST" }.Select(n => new Ward { Id = new II { root = "Ward", extension = n }, Name = n }).ToList();
+        wards.ForEach(w => BmsServer.Wards[BmsServer.Key(w.Id)] = w);
+        var bed = new Bed { Id = new II { root = "Bed", extension = owned + type }, Name = "B-1", WardList = wards.Select(w => new Ward { Id = w.Id }).ToList() };
         BmsServer.Beds[BmsServer.Key(bed.Id, site)] = bed;
+        if (owned)
+            BmsServer.DivisionsByBed[BmsServer.Key(bed.Id, site)] = new List<Division>
+            {
+                Division("MEDICINE", "bms@one.test", "BED_OOS", "controller@one.test"),
+                Division("SURGERY", "bms@two.test", "BED_CLEAN", "controller@two.test"),
+            };
+        BmsServer.VistASettingsBySite[BmsServer.Key(site)] = new VistASettings { SiteTimeZone = new CD { displayName = "Eastern Standard Time" } };
         Smtp.ClearReceivedEmail();
         return new BedUnavailable
         {
@@ -93,15 +102,7 @@ public class CustomActivitiesTests
     [Fact]
     public void SendBedUnavailableNotificationsMailsTheBedControllersInTheSiteTimeZone()
     {
-        var bedUnavailable = OutOfServiceBed("1");
-        var wards = new[] { "1 EAST", "1 WEST" }.Select(n => new Ward { Id = new II { root = "Ward", extension = n }, Name = n }).ToList();
-        wards.ForEach(w => BmsServer.Wards[BmsServer.Key(w.Id)] = w);
-        bedUnavailable.Bed.WardList = wards.Select(w => new Ward { Id = w.Id }).ToList();
-        BmsServer.DivisionsByBed[BmsServer.Key(bedUnavailable.Bed.Id, bedUnavailable.VistaSite.Id)] = new List<Division>
-        {
-            Division("MEDICINE", "bms@one.test", "BED_OOS", "controller@one.test"),
-            Division("SURGERY", "bms@two.test", "BED_CLEAN", "controller@two.test"),
-        };
+        var bedUnavailable = OutOfServiceBed(owned: true);
 
         Run(new SendBedUnavailableNotifications(), "BedUnavailable", bedUnavailable);
 
@@ -118,10 +119,10 @@ public class CustomActivitiesTests
     [Fact]
     public void SendBedUnavailableNotificationsSendsNothingForAnotherTypeOrNoDivision()
     {
-        Run(new SendBedUnavailableNotifications(), "BedUnavailable", OutOfServiceBed("1", "CLEANING"));
+        Run(new SendBedUnavailableNotifications(), "BedUnavailable", OutOfServiceBed(owned: true, "CLEANING"));
         Assert.Empty(Smtp.ReceivedEmail);
 
-        var withoutDivision = OutOfServiceBed("2");
+        var withoutDivision = OutOfServiceBed(owned: false);
         Run(new SendBedUnavailableNotifications(), "BedUnavailable", withoutDivision);
         Assert.Empty(Smtp.ReceivedEmail);
         Assert.Equal(new DateTime(2012, 4, 3, 18, 5, 0), withoutDivision.EditedDate);

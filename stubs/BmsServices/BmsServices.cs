@@ -3,7 +3,6 @@
 // as they come; the EIS and configuration look-ups answer from the data its caller fills.
 // Run: dotnet run --project stubs/BmsServices -- http://127.0.0.1:5080
 using System.Collections.Concurrent;
-using BMS.DataContracts;
 using BMS.Facade;
 using BMS.Facade.Data;
 using BMS.ServicesWrapper.BMService;
@@ -61,7 +60,7 @@ public class BmsServer : IBedManagerOperations, IEISOperations, IConfigurationOp
 
     public Bed GetBed(II bed, II vistaSite) => Beds.GetValueOrDefault(Key(bed, vistaSite));
 
-    public IList<Ward> GetWards(List<II> wards) => wards.Where(w => Wards.ContainsKey(Key(w))).Select(w => Wards[Key(w)]).ToList();
+    public IList<Ward> GetWards(List<II> wards) => wards.Select(w => Wards.GetValueOrDefault(Key(w))).OfType<Ward>().ToList();
 
     public VistASettings GetVistASettings(II vistaSite) => VistASettingsBySite.GetValueOrDefault(Key(vistaSite));
 
