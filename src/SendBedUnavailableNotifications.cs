@@ -121,8 +121,8 @@ namespace BMS.Workflows.CustomActivities
                                 + "" + Environment.NewLine + "REASON: {4} "
                                 + "" + Environment.NewLine + "TYPE: {5}";
 
-                           // Example: EditedDate 3 Apr 2012 14:05 gives "04/03/12 02:05"; "hh" is a
-                           // 12-hour clock with no AM/PM. When EditedDate is null CreationDate is
+                           // Example: EditedDate 3 Apr 2012 14:05 gives "04/03/12 14:05", a 24-hour
+                           // clock. When EditedDate is null CreationDate is
                            // used, and if both are null Value throws and the mail is skipped.
                            string messageBody = string.Format(MessageBody
                                , wards != null && wards.Count > 0 ? string.Join("; ", wards.Select(w => w.Name)) : string.Empty

@@ -117,7 +117,7 @@ public class CustomActivitiesTests
     }
 
     [Fact]
-    public void SendBedUnavailableNotificationsSendsNothingForAnotherTypeOrNoDivision()
+    public void SendBedUnavailableNotificationsSendsNothingForAnotherTypeNoDivisionOrNoSettings()
     {
         Run(new SendBedUnavailableNotifications(), "BedUnavailable", OutOfServiceBed(owned: true, "CLEANING"));
         Assert.Empty(Smtp.ReceivedEmail);
@@ -126,6 +126,12 @@ public class CustomActivitiesTests
         Run(new SendBedUnavailableNotifications(), "BedUnavailable", withoutDivision);
         Assert.Empty(Smtp.ReceivedEmail);
         Assert.Equal(new DateTime(2012, 4, 3, 18, 5, 0), withoutDivision.EditedDate);
+
+        var withoutSettings = OutOfServiceBed(owned: true);
+        BmsServer.FacilitySettingsByFacility.Clear();
+        Run(new SendBedUnavailableNotifications(), "BedUnavailable", withoutSettings);
+        Assert.Empty(Smtp.ReceivedEmail);
+        Assert.Equal(new DateTime(2012, 4, 3, 18, 5, 0), withoutSettings.EditedDate);
     }
 
     [Fact]
