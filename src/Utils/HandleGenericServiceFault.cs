@@ -41,12 +41,11 @@ namespace BMS.Workflows.CustomActivities.Utils
         /// <param name="context">context</param>
         protected override void Execute(CodeActivityContext context)
         {
-            // Start time, passed again to the exit trace so the trace can pair entry and exit; it
-            // is a DateTime despite its name.
-            var ticks = DateTime.UtcNow;
+            // Start time, passed again to the exit trace so the trace can pair entry and exit.
+            var enterTime = DateTime.UtcNow;
             if (IWTrace.IsEntryEnabled)
             {
-                IWTrace.Entry(MethodBase.GetCurrentMethod(), ticks);
+                IWTrace.Entry(MethodBase.GetCurrentMethod(), enterTime);
             }
 
             // The try/finally makes sure the exit trace is written even if reading the argument or
@@ -119,7 +118,7 @@ namespace BMS.Workflows.CustomActivities.Utils
                 // of whether the entry trace was written.
                 if (IWTrace.IsExitEnabled)
                 {
-                    IWTrace.Exit(MethodBase.GetCurrentMethod(), DateTime.UtcNow, ticks);
+                    IWTrace.Exit(MethodBase.GetCurrentMethod(), DateTime.UtcNow, enterTime);
                 }
             }
         }
