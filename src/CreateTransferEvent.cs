@@ -37,11 +37,10 @@ namespace BMS.Workflows.CustomActivities
                 // The flow id is always this instance, replacing any value from the input.
                 transferEvent.FlowId = context.WorkflowInstanceId;
 
-                // Service exceptions are not caught and fault the workflow; the variable name
-                // reuses the request naming though it holds the event id.
-                II transferRequestId = BMSFactory.BedManagerOperationsClientFromWCF.CreateTransfer(transferEvent);
+                // Service exceptions are not caught and fault the workflow.
+                II transferEventId = BMSFactory.BedManagerOperationsClientFromWCF.CreateTransfer(transferEvent);
                 
-                TransferEventId.Set(context, transferRequestId);
+                TransferEventId.Set(context, transferEventId);
             }
             finally
             {
