@@ -89,7 +89,7 @@ namespace BMS.Workflows.CustomActivities
 
                        string senderAddress = facilitySettings.EventMailSender;
 
-                       string recieverAddress = string.Empty;
+                       string receiverAddress = string.Empty;
                        // Only the first "BED_OOS" entry counts: the loop stops there whether or not
                        // bed controllers are to be notified, so at most one address is added per
                        // division.
@@ -99,7 +99,7 @@ namespace BMS.Workflows.CustomActivities
                            {
                                if (eventNotification.BedControllerNotification.code == "Yes")
                                {
-                                   recieverAddress += (string.IsNullOrEmpty(recieverAddress) ? "" : ",") 
+                                   receiverAddress += (string.IsNullOrEmpty(receiverAddress) ? "" : ",") 
                                        + eventNotification.BedControllerEmailAddress;
                                    break;
                                }
@@ -111,20 +111,20 @@ namespace BMS.Workflows.CustomActivities
                        }
 
                        // No mail is sent when either the sender or the receiver address is missing.
-                       if (!string.IsNullOrWhiteSpace(recieverAddress) && !string.IsNullOrWhiteSpace(senderAddress))
+                       if (!string.IsNullOrWhiteSpace(receiverAddress) && !string.IsNullOrWhiteSpace(senderAddress))
                        {
                            string messageSubject = "BED OUT OF SERVICE";
-                           string MessageBody = "WARD: {0} "
-                                + "" + Environment.NewLine + "BED: {1} "
-                                + "" + Environment.NewLine + "DATE/TIME: {2} "
-                                + "" + Environment.NewLine + "BY: {3} "
-                                + "" + Environment.NewLine + "REASON: {4} "
-                                + "" + Environment.NewLine + "TYPE: {5}";
+                           string messageBodyFormat = "WARD: {0} "
+                                + Environment.NewLine + "BED: {1} "
+                                + Environment.NewLine + "DATE/TIME: {2} "
+                                + Environment.NewLine + "BY: {3} "
+                                + Environment.NewLine + "REASON: {4} "
+                                + Environment.NewLine + "TYPE: {5}";
 
                            // Example: EditedDate 3 Apr 2012 14:05 gives "04/03/12 14:05", a 24-hour
                            // clock. When EditedDate is null CreationDate is
                            // used, and if both are null Value throws and the mail is skipped.
-                           string messageBody = string.Format(MessageBody
+                           string messageBody = string.Format(messageBodyFormat
                                , wards != null && wards.Count > 0 ? string.Join("; ", wards.Select(w => w.Name)) : string.Empty
                                , bedUnavailable.Bed.Name
                                , (bedUnavailable.EditedDate ?? bedUnavailable.CreationDate).Value.ToString("MM/dd/yy HH:mm")
@@ -134,7 +134,7 @@ namespace BMS.Workflows.CustomActivities
 
                            // Mail goes to the SMTP host from app settings on fixed port 25, once per
                            // division.
-                           BMSUtils.SendMail.Execute(senderAddress, recieverAddress, messageSubject, messageBody, ConfigurationManager.AppSettings["SmtpHost"], 25);
+                           BMSUtils.SendMail.Execute(senderAddress, receiverAddress, messageSubject, messageBody, ConfigurationManager.AppSettings["SmtpHost"], 25);
                        }
                    }
                }
