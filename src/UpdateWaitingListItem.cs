@@ -5,7 +5,6 @@ namespace BMS.Workflows.CustomActivities
     using System.Reflection;
 
     using BMS.ServicesWrapper.BMService;
-    using BMS.DataContracts;
 
     using Tracing = MinoTia.Tracing;
     using BMSDataContract = BMS.DataContracts;
